@@ -356,6 +356,13 @@ namespace WMPREVIEWLib
     /// event interface.
     /// </summary>
     [ComImport()]
+    [GuidAttribute("9B65DBE9-6AA6-11D2-8B55-00C04F797443")]
+    [CoClassAttribute(typeof(AudioSrcClass))]
+    public interface AudioSrc : IAudioSrc, _ISourceEvent_Event
+    {
+    }
+
+    [ComImport()]
     [GuidAttribute("18F39114-6AA8-11D2-8B55-00C04F797443")]
     [ComSourceInterfacesAttribute("WMPREVIEWLib._ISourceEvent\0\0")]
     [TypeLibTypeAttribute(TypeLibTypeFlags.FCanCreate)]
@@ -399,6 +406,18 @@ namespace WMPREVIEWLib
 
         [MethodImplAttribute(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
         public extern virtual void Unadvise([In()] uint dwCookie);
+
+        [method: MethodImplAttribute(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+        public extern virtual event _ISourceEvent_OnReceiveBufferEventHandler OnReceiveBuffer;
+
+        [method: MethodImplAttribute(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+        public extern virtual event _ISourceEvent_OnRunEventHandler OnRun;
+
+        [method: MethodImplAttribute(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+        public extern virtual event _ISourceEvent_OnPauseEventHandler OnPause;
+
+        [method: MethodImplAttribute(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+        public extern virtual event _ISourceEvent_OnStopEventHandler OnStop;
     }
 
     [ComImport()]
@@ -530,6 +549,13 @@ namespace WMPREVIEWLib
     }
 
     [ComImport()]
+    [GuidAttribute("3E126FC1-8300-11D2-8B5E-00C04F797443")]
+    [CoClassAttribute(typeof(VideoSrcClass))]
+    public interface VideoSrc : IVideoSrc, _ISourceEvent_Event
+    {
+    }
+
+    [ComImport()]
     [GuidAttribute("DC0DADF0-8E0D-11D2-8B62-00C04F797443")]
     [TypeLibTypeAttribute(TypeLibTypeFlags.FCanCreate)]
     [ComSourceInterfacesAttribute("WMPREVIEWLib._ISourceEvent\0\0")]
@@ -554,6 +580,25 @@ namespace WMPREVIEWLib
 
         [MethodImplAttribute(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
         public extern virtual void Unadvise([In()] uint dwCookie);
+
+        [method: MethodImplAttribute(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+        public extern virtual event _ISourceEvent_OnReceiveBufferEventHandler OnReceiveBuffer;
+
+        [method: MethodImplAttribute(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+        public extern virtual event _ISourceEvent_OnRunEventHandler OnRun;
+
+        [method: MethodImplAttribute(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+        public extern virtual event _ISourceEvent_OnPauseEventHandler OnPause;
+
+        [method: MethodImplAttribute(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+        public extern virtual event _ISourceEvent_OnStopEventHandler OnStop;
+    }
+
+    [ComImport()]
+    [GuidAttribute("6E292D34-8123-4E4E-B813-46EEE33517DB")]
+    [CoClassAttribute(typeof(WMEncDataViewClass))]
+    public interface WMEncDataView : IWMEncDataViewVB
+    {
     }
 
     [ComImport()]
@@ -580,6 +625,13 @@ namespace WMPREVIEWLib
 
         [MethodImplAttribute(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
         public extern virtual void StopAllViews();
+    }
+
+    [ComImport()]
+    [GuidAttribute("72F9AA1F-024B-403C-B921-AFCCE241D4D4")]
+    [CoClassAttribute(typeof(WMEncPrepreviewClass))]
+    public interface WMEncPrepreview : IWMEncPrePreview
+    {
     }
 
     [ComImport()]
@@ -618,22 +670,36 @@ namespace WMPREVIEWLib
     }
     
     /// <summary>
+    /// The runtime reads ComEventInterface to create the event provider, with the source object as
+    /// its one argument, when a handler is first added to one of these events.
+    /// </summary>
+    [ComEventInterfaceAttribute(typeof(_ISourceEvent), typeof(_ISourceEvent_EventProvider))]
+    [ComVisibleAttribute(false)]
+    public interface _ISourceEvent_Event
+    {
+
+        event _ISourceEvent_OnReceiveBufferEventHandler OnReceiveBuffer;
+
+        event _ISourceEvent_OnRunEventHandler OnRun;
+
+        event _ISourceEvent_OnPauseEventHandler OnPause;
+
+        event _ISourceEvent_OnStopEventHandler OnStop;
+    }
+
+    /// <summary>
     /// These delegates are hidden from COM. They exist only for managed subscribers to the
     /// provider's events.
     /// </summary>
-    [TypeLibTypeAttribute(TypeLibTypeFlags.FHidden)]
     [ComVisibleAttribute(false)]
     public delegate void _ISourceEvent_OnReceiveBufferEventHandler([In()] ref byte pBuffer);
 
-    [TypeLibTypeAttribute(TypeLibTypeFlags.FHidden)]
     [ComVisibleAttribute(false)]
     public delegate void _ISourceEvent_OnRunEventHandler();
 
-    [TypeLibTypeAttribute(TypeLibTypeFlags.FHidden)]
     [ComVisibleAttribute(false)]
     public delegate void _ISourceEvent_OnPauseEventHandler();
 
-    [TypeLibTypeAttribute(TypeLibTypeFlags.FHidden)]
     [ComVisibleAttribute(false)]
     public delegate void _ISourceEvent_OnStopEventHandler();
 }
