@@ -1,8 +1,17 @@
-# Builds the library and runs the tests.
-.PHONY: build test
+# Builds the library, the COM server stand-in in stubs/, the tests and the example.
+export LD_LIBRARY_PATH := $(CURDIR)/stubs
 
-build:
+.PHONY: build test example
+
+build: stubs/libole32.so
 	dotnet build src
 
-test:
+stubs/libole32.so: stubs/ole32.c
+	cc -shared -fPIC -o $@ $<
+
+test: stubs/libole32.so
 	dotnet test tests
+
+example: stubs/libole32.so
+	dotnet build example
+	mono example/bin/Debug/net48/Example.exe
