@@ -1,6 +1,7 @@
 // A caller of WMPREVIEWLib: creates each class through its coclass interface, does each job once
 // and prints what comes back.
 using System;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using WMPREVIEWLib;
 
@@ -18,6 +19,45 @@ class Sink : _ISourceEvent
 
 static class Program
 {
+    // Plays the encoder that feeds a source: 0 runs it, 1 pauses it, 2 stops it (stubs/ole32.c).
+    [DllImport("ole32")]
+    static extern int EncoderSetState([MarshalAs(UnmanagedType.IUnknown)] object source, int state);
+
+    // What .NET Framework's runtime does on source.OnRun += handler, which Mono does not: create
+    // the event provider named by [ComEventInterface], with the source as its one argument.
+    static _ISourceEvent_Event EventsOf(object source)
+    {
+        var attribute = (ComEventInterfaceAttribute)Attribute.GetCustomAttribute(typeof(_ISourceEvent_Event), typeof(ComEventInterfaceAttribute));
+        return (_ISourceEvent_Event)Activator.CreateInstance(attribute.EventProvider,
+            BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { source }, null);
+    }
+
+    static void ShowEvents(string name, object source, Action<byte[]> receiveBuffer)
+    {
+        _ISourceEvent_Event events = EventsOf(source);
+        _ISourceEvent_OnReceiveBufferEventHandler onBuffer = (ref byte first) => Console.WriteLine(name + " handler: OnReceiveBuffer, first byte " + first);
+        _ISourceEvent_OnRunEventHandler onRun = () => Console.WriteLine(name + " handler: OnRun");
+        events.OnReceiveBuffer += onBuffer;
+        events.OnRun += onRun;
+        events.OnPause += () => Console.WriteLine(name + " handler: OnPause");
+        events.OnStop += () => Console.WriteLine(name + " handler: OnStop");
+        for (int round = 0; round < 2; round++)
+        {
+            receiveBuffer(new byte[] { (byte)(100 + round), 0 });
+            for (int state = 0; state < 3; state++)
+            {
+                EncoderSetState(source, state);
+            }
+            if (round == 0)
+            {
+                events.OnReceiveBuffer -= onBuffer;
+                events.OnRun -= onRun;
+                ((IDisposable)events).Dispose();
+                Console.WriteLine(name + ": two handlers removed, the provider disposed; played again:");
+            }
+        }
+    }
+
     static IntPtr ReadFormat(Action<IntPtr> getFormat)
     {
         IntPtr slot = Marshal.AllocCoTaskMem(IntPtr.Size);
@@ -47,6 +87,7 @@ static class Program
         audio.ReceiveBuffer(ref samples[0], samples.Length, 0.5);
         audio.Unadvise(cookie);
         audio.ReceiveBuffer(ref samples[0], samples.Length, 1.0);
+        ShowEvents("audio", audio, buffer => audio.ReceiveBuffer(ref buffer[0], buffer.Length, 2.0));
 
         VideoSrc video = new VideoSrc();
         int videoFormat = 0x32595559;
@@ -60,6 +101,7 @@ static class Program
         video.ReceiveSample(new object());
         Console.WriteLine("video sample handed in");
         video.Unadvise(cookie);
+        ShowEvents("video", video, buffer => video.ReceiveBuffer(ref buffer[0], (uint)buffer.Length, 1, 0));
 
         WMEncDataView view = new WMEncDataView();
         view.SetViewProperties(1, 0x1234);

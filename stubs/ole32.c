@@ -5,6 +5,7 @@
  * with plain COM objects written in C. An object is a struct whose first field is its vtable;
  * each vtable holds the interface's methods in declaration order after IUnknown's three.
  */
+#include <stddef.h>
 #include <stdlib.h>
 #include <string.h>
 
@@ -13,6 +14,7 @@ typedef struct { unsigned int d1; unsigned short d2, d3; unsigned char d4[8]; } 
 typedef HRESULT (*Method)();
 
 #define S_OK 0
+#define E_NOTIMPL ((HRESULT)0x80004001)
 #define E_NOINTERFACE ((HRESULT)0x80004002)
 #define E_POINTER ((HRESULT)0x80004003)
 #define E_UNEXPECTED ((HRESULT)0x8000FFFF)
@@ -23,6 +25,8 @@ typedef HRESULT (*Method)();
 #define SUFFIX {0x8B, 0x55, 0x00, 0xC0, 0x4F, 0x79, 0x74, 0x43}
 static const GUID IID_IUnknown = {0x00000000, 0x0000, 0x0000, {0xC0, 0, 0, 0, 0, 0, 0, 0x46}};
 static const GUID IID_ISourceEvent = {0x1C90BDE1, 0x6AAD, 0x11D2, SUFFIX};
+static const GUID IID_IConnectionPointContainer = {0xB196B284, 0xBAB4, 0x101A, {0xB6, 0x9C, 0x00, 0xAA, 0x00, 0x34, 0x1D, 0x07}};
+static const GUID IID_IConnectionPoint = {0xB196B286, 0xBAB4, 0x101A, {0xB6, 0x9C, 0x00, 0xAA, 0x00, 0x34, 0x1D, 0x07}};
 static const GUID CLSID_AudioSrc = {0x18F39114, 0x6AA8, 0x11D2, SUFFIX};
 static const GUID IID_IAudioSrc = {0x9B65DBE9, 0x6AA6, 0x11D2, SUFFIX};
 static const GUID CLSID_VideoSrc = {0xDC0DADF0, 0x8E0D, 0x11D2, {0x8B, 0x62, 0x00, 0xC0, 0x4F, 0x79, 0x74, 0x43}};
@@ -40,9 +44,14 @@ enum { QUERY, ADDREF, RELEASE, ON_RECEIVE_BUFFER, ON_RUN, ON_PAUSE, ON_STOP };
 typedef struct Sink { struct Sink *next; unsigned int cookie; Unknown *events; } Sink;
 typedef struct View { struct View *next; int stream, hWnd, running; } View;
 
+/* A source also holds its connection point container, which shares the object's identity, and
+ * its one connection point, an object of its own that shares the source's reference count. */
 typedef struct {
     Method *vtbl;
+    Method *containerVtbl;
+    Method *pointVtbl;
     const GUID *iid;
+    int source;
     long refs;
     Sink *sinks;
     unsigned int lastCookie;
@@ -57,11 +66,14 @@ static int same(const GUID *a, const GUID *b) { return memcmp(a, b, sizeof(GUID)
 
 static HRESULT QueryInterface(Object *self, const GUID *iid, void **ppv)
 {
-    if (!same(iid, &IID_IUnknown) && !same(iid, self->iid)) {
+    if (same(iid, &IID_IUnknown) || same(iid, self->iid))
+        *ppv = self;
+    else if (self->source && same(iid, &IID_IConnectionPointContainer))
+        *ppv = &self->containerVtbl;
+    else {
         *ppv = NULL;
         return E_NOINTERFACE;
     }
-    *ppv = self;
     self->refs++;
     return S_OK;
 }
@@ -96,11 +108,13 @@ static HRESULT Advise(Object *self, Unknown *unknown, unsigned int *cookie)
     HRESULT hr = CALL(unknown, QUERY, &IID_ISourceEvent, (void **)&events);
     if (hr < 0)
         return hr;
-    Sink *sink = malloc(sizeof(Sink));
-    sink->cookie = *cookie = ++self->lastCookie;
-    sink->events = events;
-    sink->next = self->sinks;
-    self->sinks = sink;
+    Sink **last = &self->sinks;
+    while (*last)
+        last = &(*last)->next;
+    *last = malloc(sizeof(Sink));
+    (*last)->next = NULL;
+    (*last)->cookie = *cookie = ++self->lastCookie;
+    (*last)->events = events;
     return S_OK;
 }
 
@@ -122,6 +136,53 @@ static void Notify(Object *self, int slot, unsigned char *buffer)
 {
     for (Sink *sink = self->sinks; sink; sink = sink->next)
         CALL(sink->events, slot, buffer);
+}
+
+/* IConnectionPointContainer and IConnectionPoint, on the same sinks as the source's own Advise. */
+#define FROM_CONTAINER(p) ((Object *)((char *)(p) - offsetof(Object, containerVtbl)))
+#define FROM_POINT(p) ((Object *)((char *)(p) - offsetof(Object, pointVtbl)))
+
+static HRESULT NotImplemented() { return E_NOTIMPL; }
+
+static HRESULT ContainerQueryInterface(void *self, const GUID *iid, void **ppv) { return QueryInterface(FROM_CONTAINER(self), iid, ppv); }
+static long ContainerAddRef(void *self) { return AddRef(FROM_CONTAINER(self)); }
+static long ContainerRelease(void *self) { return Release(FROM_CONTAINER(self)); }
+
+static HRESULT FindConnectionPoint(void *self, const GUID *iid, void **ppPoint)
+{
+    if (!same(iid, &IID_ISourceEvent)) {
+        *ppPoint = NULL;
+        return CONNECT_E_NOCONNECTION;
+    }
+    *ppPoint = &FROM_CONTAINER(self)->pointVtbl;
+    ContainerAddRef(self);
+    return S_OK;
+}
+
+static HRESULT PointQueryInterface(void *self, const GUID *iid, void **ppv)
+{
+    if (!same(iid, &IID_IUnknown) && !same(iid, &IID_IConnectionPoint)) {
+        *ppv = NULL;
+        return E_NOINTERFACE;
+    }
+    *ppv = self;
+    AddRef(FROM_POINT(self));
+    return S_OK;
+}
+
+static long PointAddRef(void *self) { return AddRef(FROM_POINT(self)); }
+static long PointRelease(void *self) { return Release(FROM_POINT(self)); }
+static HRESULT PointAdvise(void *self, Unknown *unknown, unsigned int *cookie) { return Advise(FROM_POINT(self), unknown, cookie); }
+static HRESULT PointUnadvise(void *self, unsigned int cookie) { return Unadvise(FROM_POINT(self), cookie); }
+
+/* The encoder that feeds a source runs, pauses and stops it; the example and the tests play that
+ * part through this function: state 0 calls OnRun, 1 OnPause and 2 OnStop on every sink. */
+HRESULT EncoderSetState(Object *source, int state)
+{
+    if (state < 0 || state > 2)
+        return E_INVALIDARG;
+    Notify(source, ON_RUN + state, NULL);
+    return S_OK;
 }
 
 static HRESULT SetFormat(Object *self, const void *format, size_t size)
@@ -256,12 +317,16 @@ static Method videoVtbl[] = {IUNKNOWN, (Method)VideoSetFormat, (Method)GetFormat
 static Method dataViewVtbl[] = {IUNKNOWN, (Method)SetViewProperties, (Method)GetViewProperties, (Method)StartView,
     (Method)StopView, (Method)StartAllViews, (Method)StopAllViews};
 static Method prepreviewVtbl[] = {IUNKNOWN, (Method)SetCaptureParent};
+static Method containerVtbl[] = {(Method)ContainerQueryInterface, (Method)ContainerAddRef, (Method)ContainerRelease,
+    NotImplemented, (Method)FindConnectionPoint};
+static Method pointVtbl[] = {(Method)PointQueryInterface, (Method)PointAddRef, (Method)PointRelease,
+    NotImplemented, NotImplemented, (Method)PointAdvise, (Method)PointUnadvise, NotImplemented};
 
-static const struct { const GUID *clsid, *iid; Method *vtbl; } classes[] = {
-    {&CLSID_AudioSrc, &IID_IAudioSrc, audioVtbl},
-    {&CLSID_VideoSrc, &IID_IVideoSrc, videoVtbl},
-    {&CLSID_DataView, &IID_IDataView, dataViewVtbl},
-    {&CLSID_Prepreview, &IID_IPrepreview, prepreviewVtbl},
+static const struct { const GUID *clsid, *iid; Method *vtbl; int source; } classes[] = {
+    {&CLSID_AudioSrc, &IID_IAudioSrc, audioVtbl, 1},
+    {&CLSID_VideoSrc, &IID_IVideoSrc, videoVtbl, 1},
+    {&CLSID_DataView, &IID_IDataView, dataViewVtbl, 0},
+    {&CLSID_Prepreview, &IID_IPrepreview, prepreviewVtbl, 0},
 };
 
 HRESULT CoCreateInstance(const GUID *clsid, void *outer, unsigned int context, const GUID *iid, void **ppv)
@@ -270,7 +335,10 @@ HRESULT CoCreateInstance(const GUID *clsid, void *outer, unsigned int context, c
         if (same(clsid, classes[i].clsid)) {
             Object *self = calloc(1, sizeof(Object));
             self->vtbl = classes[i].vtbl;
+            self->containerVtbl = containerVtbl;
+            self->pointVtbl = pointVtbl;
             self->iid = classes[i].iid;
+            self->source = classes[i].source;
             self->refs = 1;
             HRESULT hr = QueryInterface(self, iid, ppv);
             Release(self);
