@@ -350,11 +350,6 @@ namespace WMPREVIEWLib
         }
     }
 
-    /// <summary>
-    /// ComImport makes new AudioSrcClass() create the COM object through this CLSID. The
-    /// ComSourceInterfaces string is a null-separated list, ending in a double null, that names the
-    /// event interface.
-    /// </summary>
     [ComImport()]
     [GuidAttribute("9B65DBE9-6AA6-11D2-8B55-00C04F797443")]
     [CoClassAttribute(typeof(AudioSrcClass))]
@@ -362,6 +357,11 @@ namespace WMPREVIEWLib
     {
     }
 
+    /// <summary>
+    /// ComImport makes new AudioSrcClass() create the COM object through this CLSID. The
+    /// ComSourceInterfaces string is a null-separated list, ending in a double null, that names the
+    /// event interface.
+    /// </summary>
     [ComImport()]
     [GuidAttribute("18F39114-6AA8-11D2-8B55-00C04F797443")]
     [ComSourceInterfacesAttribute("WMPREVIEWLib._ISourceEvent\0\0")]
