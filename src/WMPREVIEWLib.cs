@@ -161,7 +161,7 @@ namespace WMPREVIEWLib
             {
                 lock (this)
                 {
-                    int tmp_Count = m_aEventSinkHelpers.Count;
+                    int tmp_Count = ((m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count);
                     for (
                     int tmp_Index = 0;
                     (tmp_Index < tmp_Count);
@@ -215,7 +215,7 @@ namespace WMPREVIEWLib
             {
                 lock (this)
                 {
-                    int tmp_Count = m_aEventSinkHelpers.Count;
+                    int tmp_Count = ((m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count);
                     for (
                     int tmp_Index = 0;
                     (tmp_Index < tmp_Count);
@@ -262,7 +262,7 @@ namespace WMPREVIEWLib
             {
                 lock (this)
                 {
-                    int tmp_Count = m_aEventSinkHelpers.Count;
+                    int tmp_Count = ((m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count);
                     for (
                     int tmp_Index = 0;
                     (tmp_Index < tmp_Count);
@@ -309,7 +309,7 @@ namespace WMPREVIEWLib
             {
                 lock (this)
                 {
-                    int tmp_Count = m_aEventSinkHelpers.Count;
+                    int tmp_Count = ((m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count);
                     for (
                     int tmp_Index = 0;
                     (tmp_Index < tmp_Count);

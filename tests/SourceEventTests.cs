@@ -90,7 +90,9 @@ public class SourceEventTests : IDisposable
     public void LastRemoveAndDisposeDetachEveryHandlerAndTheNextAddAdvisesAgain()
     {
         _ISourceEvent_OnStopEventHandler handler = () => calls.Add("stop");
+        events.OnStop -= handler;
         events.OnStop += handler;
+        events.OnStop -= handler;
         events.OnStop -= handler;
         Stop();
         Assert.Empty(calls);
