@@ -103,7 +103,6 @@ namespace WMPREVIEWLib
         /// </summary>
         private void Init()
         {
-            System.Runtime.InteropServices.UCOMIConnectionPoint tmp_ConnectionPoint = null;
             // {1C90BDE1-6AAD-11D2-8B55-00C04F797443}
             System.Guid tmp_EventGuid = new System.Guid(new byte[] {
             225,
@@ -124,8 +123,7 @@ namespace WMPREVIEWLib
             67});
             // The IID is passed by ref because the connection-point lookup takes the GUID by
             // reference.
-            m_ConnectionPointContainer.FindConnectionPoint(ref tmp_EventGuid, out tmp_ConnectionPoint);
-            m_ConnectionPoint = ((System.Runtime.InteropServices.UCOMIConnectionPoint)(tmp_ConnectionPoint));
+            m_ConnectionPointContainer.FindConnectionPoint(ref tmp_EventGuid, out m_ConnectionPoint);
             m_aEventSinkHelpers = new System.Collections.ArrayList();
         }
 
