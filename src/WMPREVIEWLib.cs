@@ -103,24 +103,7 @@ namespace WMPREVIEWLib
         /// </summary>
         private void Init()
         {
-            // {1C90BDE1-6AAD-11D2-8B55-00C04F797443}
-            System.Guid tmp_EventGuid = new System.Guid(new byte[] {
-            225,
-            189,
-            144,
-            28,
-            173,
-            106,
-            210,
-            17,
-            139,
-            85,
-            0,
-            192,
-            79,
-            121,
-            116,
-            67});
+            System.Guid tmp_EventGuid = typeof(_ISourceEvent).GUID;
             // The IID is passed by ref because the connection-point lookup takes the GUID by
             // reference.
             m_ConnectionPointContainer.FindConnectionPoint(ref tmp_EventGuid, out m_ConnectionPoint);
